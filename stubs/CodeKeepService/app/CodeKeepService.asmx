@@ -1,0 +1,1 @@
+<%@ WebService Class="CodeKeepVS2003Addin.StandIn.CodeKeepServiceStandIn" %>
