@@ -15,9 +15,17 @@ namespace CodeKeepVS2003Addin
 	{
 		public const string NAMESPACE = "http://www.codekeep.net/";
 
+		// Read before the first instance: under Mono, creating one swaps the configuration system for ASP.NET's.
+		private static readonly string url;
+
+		static CodeKeepService()
+		{
+			url = ConfigurationManager.AppSettings["CodeKeepService.Url"];
+		}
+
 		public CodeKeepService()
 		{
-			this.Url = ConfigurationSettings.AppSettings["CodeKeepService.Url"];
+			this.Url = url;
 		}
 
 		[SoapDocumentMethod(NAMESPACE + "LoginUser", RequestNamespace = NAMESPACE, ResponseNamespace = NAMESPACE)]

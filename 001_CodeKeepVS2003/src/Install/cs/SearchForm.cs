@@ -632,7 +632,7 @@ namespace CodeKeepVS2003Addin {
 			Point pt = this.grdSnippets.PointToClient(this.m_rightClickPoint);
 			DataGrid.HitTestInfo hittest = grdSnippets.HitTest(pt);
 			if (hittest.Type == DataGrid.HitTestType.RowHeader) {
-				int rowNumber = grdSnippets.CurrentRowIndex;
+				int rowNumber = hittest.Row;
 				string snippetId = grdSnippets[rowNumber, 0].ToString();
 				string snippetTitle = grdSnippets[rowNumber, 1].ToString();
 				string userId = grdSnippets[rowNumber, 16].ToString();
