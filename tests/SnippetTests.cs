@@ -17,7 +17,9 @@ public class SnippetTests
     {
         var form = new SearchForm();
         form.Show();
-        Ui.Find<RadioButton>(form, repository ? "rdoSearchRepository" : "rdoAllMySnippets").Checked = true;
+        var mode = Ui.Find<RadioButton>(form, repository ? "rdoSearchRepository" : "rdoAllMySnippets");
+        mode.Select();
+        mode.Checked = true;
         Ui.Find<TextBox>(form, "txtSearchFor").Text = searchFor;
         Ui.Find<ComboBox>(form, "cboSearchUsing").Text = searchUsing;
         var list = Ui.Find<CheckedListBox>(form, "chkLanguageList");

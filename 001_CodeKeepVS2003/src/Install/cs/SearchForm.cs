@@ -411,7 +411,7 @@ namespace CodeKeepVS2003Addin {
 		}
 
 		private void LoadGrid() {
-			grdSnippets.SetDataBinding(null, "");
+			grdSnippets.SetDataBinding(new DataTable(), "");
 			if (this.rdoAllMySnippets.Checked)
 				GetAllUserSnippets();
 			if (this.rdoSearchRepository.Checked)
@@ -687,6 +687,7 @@ namespace CodeKeepVS2003Addin {
 		}
 
 		private void SearchForm_Load(object sender, System.EventArgs e) {
+			grdSnippets.SetDataBinding(new DataTable(), "");
 			this.cboSearchBy.Text = "Title";
 			this.cboSearchUsing.Text = "All of the words entered";
 		}
