@@ -58,11 +58,17 @@ public class SnippetTests
         throw new Xunit.Sdk.XunitException("no row " + title);
     }
 
-    static string[] DeleteByRowHeader(SearchForm form, string title)
+    // Right-clicks a row's header through the grid, which selects the row and fills the form's menu.
+    static ContextMenu RightClickRowHeader(SearchForm form, string title)
     {
         var point = PointAt(form, title, DataGrid.HitTestType.RowHeader);
-        Ui.Call(form, "grdSnippets_MouseDown", null, new MouseEventArgs(MouseButtons.Right, 1, point.X, point.Y, 0));
-        var menu = (ContextMenu)typeof(SearchForm).GetField("ctxGrid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+        Ui.Call(Ui.Find<DataGrid>(form, "grdSnippets"), "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, point.X, point.Y, 0));
+        return (ContextMenu)typeof(SearchForm).GetField("ctxGrid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+    }
+
+    static string[] DeleteByRowHeader(SearchForm form, string title)
+    {
+        var menu = RightClickRowHeader(form, title);
         return Ui.Run(() => menu.MenuItems[0].PerformClick(), null, DialogResult.Yes).ToArray();
     }
 
@@ -112,6 +118,7 @@ public class SnippetTests
             Assert.Equal(new[] { "Delete snippet 'Delete me' from CodeKeep?", "Snippet 'Delete me' has been deleted from CodeKeep." }, DeleteByRowHeader(form, "Delete me"));
             Assert.DoesNotContain("Delete me", Titles(form));
             Assert.Null(new CodeKeepService().GetSnippet(id));
+            Assert.Equal("Delete this snippet", RightClickRowHeader(form, "Read a registry value").MenuItems[0].Text);
         }
         using (var form = Search(true, "reverse", "Any of the words entered", "C#", "Python"))
         {

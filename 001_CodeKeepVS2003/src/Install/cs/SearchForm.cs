@@ -411,6 +411,8 @@ namespace CodeKeepVS2003Addin {
 		}
 
 		private void LoadGrid() {
+			for (int k = 0; k < ((DataTable)grdSnippets.DataSource).Rows.Count; k++)
+				grdSnippets.UnSelect(k);
 			grdSnippets.SetDataBinding(new DataTable(), "");
 			if (this.rdoAllMySnippets.Checked)
 				GetAllUserSnippets();
