@@ -78,7 +78,7 @@ namespace Thinktecture.Tools.Web.Services.Extensions
 				System.Uri url = System.Web.HttpContext.Current.Request.Url;
 				string requestPath = url.AbsolutePath;
 				int index = requestPath.LastIndexOf("/");
-				string requestASMX = requestPath.Substring(index+1, requestPath.Length-index-1);
+				string requestASMX = requestPath.Substring(index+1, requestPath.Length-index-1) + "_Wsdl";
 				string asmx = System.Configuration.ConfigurationSettings.AppSettings[requestASMX];
 				asmx = HttpContext.Current.Server.MapPath(asmx);
 				System.Web.Services.Description.ServiceDescription sd = System.Web.Services.Description.ServiceDescription.Read(asmx);
