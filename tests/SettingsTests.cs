@@ -85,6 +85,12 @@ public class SettingsTests
         Assert.True(ws.LoginUser("jane@codekeep.test", Utils.HashIt("new1"), true));
         Assert.False(ws.LoginUser("jane@codekeep.test", Utils.HashIt("jane123"), true));
         Assert.Equal("Your password has been changed.", ChangePassword("new1", "jane123", "jane123"));
+
+        // Changed elsewhere since it was validated here: the service refuses the password kept in the registry.
+        ws.ChangeUserPassword("jane@codekeep.test", Utils.HashIt("jane123"), Utils.HashIt("web1"), true);
+        Assert.Equal("Current password is incorrect.", ChangePassword("jane123", "new1", "new1"));
+        Assert.Equal(Utils.HashIt("jane123"), Utils.GetRegistryValue("Password"));
+        Assert.True(ws.ChangeUserPassword("jane@codekeep.test", Utils.HashIt("web1"), Utils.HashIt("jane123"), true));
     }
 
     [Fact]
@@ -113,7 +119,7 @@ public class SettingsTests
             Assert.Equal("http://proxy.codekeep.test:8080/", proxy.Address.ToString());
             Assert.Equal("secret", ((NetworkCredential)proxy.Credentials).Password);
 
-            Utils.SetRegistryValue("ProxyPrivatePort", 0);
+            Utils.SetRegistryValue("ProxyPrivatePort", ""); // as the forms save a port left empty
             Utils.SetRegistryValue("ProxyRequiresAuthZ", false);
             proxy = Utils.GetWebServiceProxy();
             Assert.Equal(80, proxy.Address.Port);

@@ -771,14 +771,15 @@ namespace CodeKeepVS2003Addin
 					CodeKeepService ws = new CodeKeepService();
                     ws.Proxy = Utils.GetWebServiceProxy();
                     ws.Timeout = 30000;
-					ws.ChangeUserPassword(txtEmailChangePswd.Text, currentPassword, newPassword, true);
+					bool ok = ws.ChangeUserPassword(txtEmailChangePswd.Text, currentPassword, newPassword, true);
 
 					Cursor = Cursors.Default;
 
 					// Update password in registry
-					Utils.SetRegistryValue("Password", newPassword);
+					if (ok)
+						Utils.SetRegistryValue("Password", newPassword);
 
-					lblMsgChangePswd.Text = "Your password has been changed.";
+					lblMsgChangePswd.Text = ok ? "Your password has been changed." : "Current password is incorrect.";
 					lblMsgChangePswd.Visible = true;
 				}
 				catch (Exception ex)

@@ -79,7 +79,8 @@ namespace CodeKeepVS2003Addin
                     break;
                 case "Private" :
                     proxyAddress = GetRegistryValue("ProxyPrivateAddress") as string; 
-                    int proxyPort = Convert.ToInt32(GetRegistryValue("ProxyPrivatePort"));
+                    object proxyPortSetting = GetRegistryValue("ProxyPrivatePort");
+                    int proxyPort = proxyPortSetting as string == String.Empty ? 0 : Convert.ToInt32(proxyPortSetting);
                     if (proxyAddress.StartsWith("http://"))
                     {
                         proxyAddress = proxyAddress.Replace("http://", "");
