@@ -680,7 +680,7 @@ namespace CodeKeepVS2003Addin
             {
                 ExceptionManager.Publish(ex);
                 Cursor = Cursors.Default;
-                MessageBox.Show(ex.Message, SettingsForm.MSGBOX_TITLE);
+                MessageBox.Show(ex.Message, MSGBOX_TITLE);
             }
         }
 
@@ -724,7 +724,7 @@ namespace CodeKeepVS2003Addin
 				{
 					ExceptionManager.Publish(ex);
 					Cursor = Cursors.Default;
-					MessageBox.Show(ex.Message, SettingsForm.MSGBOX_TITLE);
+					MessageBox.Show(ex.Message, MSGBOX_TITLE);
 				}
 			}
 			else
@@ -786,7 +786,7 @@ namespace CodeKeepVS2003Addin
 				{
 					ExceptionManager.Publish(ex);
 					Cursor = Cursors.Default;
-					MessageBox.Show(ex.Message, SettingsForm.MSGBOX_TITLE);
+					MessageBox.Show(ex.Message, MSGBOX_TITLE);
 				}
 			}
 		}
@@ -871,16 +871,16 @@ namespace CodeKeepVS2003Addin
             catch (System.Web.Services.Protocols.SoapException ex)
             {
                 // Must do to consume custom errors on the service and to log exceptions.
-                ExceptionManager.Publish((System.Exception)ex);
+                ExceptionManager.Publish(ex);
 
                 Cursor = Cursors.Default;
-                MessageBox.Show("Email '" + txtEmailValidate.Text + "' does not exist.", SettingsForm.MSGBOX_TITLE);
+                MessageBox.Show("Email '" + txtEmailValidate.Text + "' does not exist.", MSGBOX_TITLE);
             }
             catch (Exception ex)
             {
                 ExceptionManager.Publish(ex);
                 Cursor = Cursors.Default;
-                MessageBox.Show(ex.Message, SettingsForm.MSGBOX_TITLE);
+                MessageBox.Show(ex.Message, MSGBOX_TITLE);
             }
         }
 
@@ -889,24 +889,24 @@ namespace CodeKeepVS2003Addin
         #region Network Connection
         private void rdoProxyUseNone_Click(object sender, System.EventArgs e)
         {
-            SetNetworkVisibility(SettingsForm.FormState.DontUseProxy);
+            SetNetworkVisibility(FormState.DontUseProxy);
         }
 
         private void rdoProxyUsePrivate_Click(object sender, System.EventArgs e)
         {
-            SetNetworkVisibility(SettingsForm.FormState.UsePrivateProxy);
+            SetNetworkVisibility(FormState.UsePrivateProxy);
         }
 
         private void rdoProxyUseIE_Click(object sender, System.EventArgs e)
         {
-            SetNetworkVisibility(SettingsForm.FormState.UseIEProxy);
+            SetNetworkVisibility(FormState.UseIEProxy);
         }
 
         private void chkProxyAuthz_CheckedChanged(object sender, System.EventArgs e)
         {
             if (chkProxyAuthz.Checked)
             {
-                SetNetworkVisibility(SettingsForm.FormState.ProxyNeedsAuthZ);
+                SetNetworkVisibility(FormState.ProxyNeedsAuthZ);
             }
             else
             {
@@ -956,12 +956,12 @@ namespace CodeKeepVS2003Addin
             }
         }
 
-        private void SetNetworkVisibility(SettingsForm.FormState state)
+        private void SetNetworkVisibility(FormState state)
         {
             // Enable/Disable controls
             switch (state)
             {
-                case SettingsForm.FormState.DontUseProxy:
+                case FormState.DontUseProxy:
 
                     lblPrivateProxyAddr.Enabled = false;
                     txtPrivateProxyAddr.Enabled = false;
@@ -976,7 +976,7 @@ namespace CodeKeepVS2003Addin
 
                     break;
 
-                case SettingsForm.FormState.UseIEProxy:
+                case FormState.UseIEProxy:
 
                     lblPrivateProxyAddr.Enabled = false;
                     txtPrivateProxyAddr.Enabled = false;
@@ -991,7 +991,7 @@ namespace CodeKeepVS2003Addin
 
                     break;
 
-                case SettingsForm.FormState.UsePrivateProxy:
+                case FormState.UsePrivateProxy:
 
                     lblPrivateProxyAddr.Enabled = true;
                     txtPrivateProxyAddr.Enabled = true;
@@ -1001,12 +1001,12 @@ namespace CodeKeepVS2003Addin
 
                     if (chkProxyAuthz.Checked)
                     {
-                        SetNetworkVisibility(SettingsForm.FormState.ProxyNeedsAuthZ);
+                        SetNetworkVisibility(FormState.ProxyNeedsAuthZ);
                     }
                     
                     break;
  
-                case SettingsForm.FormState.ProxyNeedsAuthZ:
+                case FormState.ProxyNeedsAuthZ:
 
                     lblProxyUserName.Enabled = true;
                     txtProxyUserName.Enabled = true;
@@ -1044,15 +1044,15 @@ namespace CodeKeepVS2003Addin
 
 			if (rdoProxyUseNone.Checked)
 			{
-				SetNetworkVisibility(SettingsForm.FormState.DontUseProxy);
+				SetNetworkVisibility(FormState.DontUseProxy);
 			}
 			if (rdoProxyUseIE.Checked)
 			{
-				SetNetworkVisibility(SettingsForm.FormState.UseIEProxy);
+				SetNetworkVisibility(FormState.UseIEProxy);
 			}
 			if (rdoProxyUsePrivate.Checked)
 			{
-				SetNetworkVisibility(SettingsForm.FormState.UsePrivateProxy);
+				SetNetworkVisibility(FormState.UsePrivateProxy);
 			}
 		}
 		#endregion
