@@ -39,13 +39,13 @@ namespace Thinktecture.Tools.Web.Services.Extensions
 				Uri url = HttpContext.Current.Request.Url;
 				string requestPath = url.AbsolutePath;
 				int index = requestPath.LastIndexOf("/");
-				string requestASMX = requestPath.Substring(index+1, requestPath.Length-index-1) + "_Wsdl";
-				string asmx = System.Configuration.ConfigurationSettings.AppSettings[requestASMX];
-				asmx = HttpContext.Current.Server.MapPath(asmx);
-				System.Web.Services.Description.ServiceDescription sd = System.Web.Services.Description.ServiceDescription.Read(asmx);
+				string wsdlKey = requestPath.Substring(index+1, requestPath.Length-index-1) + "_Wsdl";
+				string wsdlLocation = System.Configuration.ConfigurationSettings.AppSettings[wsdlKey];
+				wsdlLocation = HttpContext.Current.Server.MapPath(wsdlLocation);
+				System.Web.Services.Description.ServiceDescription.Read(wsdlLocation);
 
 				// Load all schemas defined in the WSDL file
-				LoadSchemasFromServiceDescription(asmx);
+				LoadSchemasFromServiceDescription(wsdlLocation);
 			}
 			catch (Exception e) 
 			{
@@ -78,13 +78,13 @@ namespace Thinktecture.Tools.Web.Services.Extensions
 				System.Uri url = System.Web.HttpContext.Current.Request.Url;
 				string requestPath = url.AbsolutePath;
 				int index = requestPath.LastIndexOf("/");
-				string requestASMX = requestPath.Substring(index+1, requestPath.Length-index-1) + "_Wsdl";
-				string asmx = System.Configuration.ConfigurationSettings.AppSettings[requestASMX];
-				asmx = HttpContext.Current.Server.MapPath(asmx);
-				System.Web.Services.Description.ServiceDescription sd = System.Web.Services.Description.ServiceDescription.Read(asmx);
+				string wsdlKey = requestPath.Substring(index+1, requestPath.Length-index-1) + "_Wsdl";
+				string wsdlLocation = System.Configuration.ConfigurationSettings.AppSettings[wsdlKey];
+				wsdlLocation = HttpContext.Current.Server.MapPath(wsdlLocation);
+				System.Web.Services.Description.ServiceDescription.Read(wsdlLocation);
 
 				// Load all schemas defined in the WSDL file
-				LoadSchemasFromServiceDescription(asmx);
+				LoadSchemasFromServiceDescription(wsdlLocation);
 			}
 			catch (Exception e) 
 			{
