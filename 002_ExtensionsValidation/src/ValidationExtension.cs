@@ -69,22 +69,6 @@ namespace Thinktecture.Tools.Web.Services.Extensions
 				{
 					schemaCache.Add(attr.Namespace, HttpContext.Current.Server.MapPath(attr.SchemaLocation));
 				}
-
-				// Load our intrinsic schema(s) from file. These make 
-				// references from the incoming request.
-				LoadSchemaFromResourceFile("Thinktecture.Tools.Web.Services.Extensions.Validation.schemas", "soapenvelope");
-
-				// Retrieve the WSDL file
-				System.Uri url = System.Web.HttpContext.Current.Request.Url;
-				string requestPath = url.AbsolutePath;
-				int index = requestPath.LastIndexOf("/");
-				string wsdlKey = requestPath.Substring(index+1, requestPath.Length-index-1) + "_Wsdl";
-				string wsdlLocation = System.Configuration.ConfigurationSettings.AppSettings[wsdlKey];
-				wsdlLocation = HttpContext.Current.Server.MapPath(wsdlLocation);
-				System.Web.Services.Description.ServiceDescription.Read(wsdlLocation);
-
-				// Load all schemas defined in the WSDL file
-				LoadSchemasFromServiceDescription(wsdlLocation);
 			}
 			catch (Exception e) 
 			{
@@ -95,7 +79,8 @@ namespace Thinktecture.Tools.Web.Services.Extensions
 				throw new MetadataLoadingException("An error occured while trying to load validation schemas.");
 			}
 
-			return schemaCache;
+			// Then the SOAP envelope schema and the WSDL file's schemas, as for the registered extension.
+			return GetInitializer(methodInfo.DeclaringType);
 		}
 
 		/// <summary>
