@@ -41,7 +41,9 @@ namespace CodeKeepVS2003Addin
             {
                 return null;
             }
-            return registryKey.GetValue(name);
+            object value = registryKey.GetValue(name);
+            registryKey.Close();
+            return value;
         }
 
         /// <summary>
@@ -53,6 +55,7 @@ namespace CodeKeepVS2003Addin
         {
             RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software\\CodeKeep");
             registryKey.SetValue(name, value);
+            registryKey.Close();
         }
 
         /// <summary>
