@@ -57,6 +57,7 @@ namespace CodeKeepVS2003Addin
 
 					FirstRunStep1Form firstrun1 = new FirstRunStep1Form();
                     firstrun1.ShowDialog();
+                    firstrun1.Dispose();
 
 					AddinSetupState.State = SetupState.SetupComplete;
 				}

@@ -56,6 +56,7 @@ namespace CodeKeepVS2003Addin
 		{
 			// Required for Windows Form Designer support
 			InitializeComponent();
+			SetVisibility(FormState.DontUseProxy);
 		}
 
 		/// <summary>
@@ -326,6 +327,7 @@ namespace CodeKeepVS2003Addin
 			KillForm();
 			FirstRunStep2Form nextForm = new FirstRunStep2Form();
 			nextForm.ShowDialog();
+			nextForm.Dispose();
 		}
 
 		private void rdoProxyUseNone_Click(object sender, System.EventArgs e)
