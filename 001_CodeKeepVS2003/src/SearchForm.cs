@@ -436,6 +436,7 @@ namespace CodeKeepVS2003Addin {
 					colWidth = layout.Width;
 			}
 			gr.Dispose();
+			format.Dispose();
 			grdSnippets.TableStyles[0].GridColumnStyles[columnIndex].Width = (int)colWidth + 8;
 		}
 
