@@ -349,6 +349,7 @@ namespace CodeKeepVS2003Addin
 		{
 			SettingsForm settingsForm = new SettingsForm();
 			settingsForm.ShowDialog();
+			settingsForm.Dispose();
 		}	
 
 		//
